@@ -323,6 +323,15 @@ namespace ObveVo
 		#endregion
 
 		/// <summary>
+		/// アプリケーションのメイン エントリ ポイントです。
+		/// </summary>
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new main());
+		}
+
+		/// <summary>
         /// Ctrl+Eを押すと呼び
 		/// 設定のConfig画面を開く
 		/// </summary>
@@ -508,6 +517,8 @@ namespace ObveVo
 		private void main_Resize(object sender, EventArgs e)
 		{
 			int size;//ボタンとFormの横幅
+			//ReadCsvAll前(InitializeComponent中のスケーリング)は何もしない
+			if (SystemCSV == null) return;
 			// Each button is a quarter of the client height, so the four buttons in a column fill
 			// it. For example, 562/4 = 140 gives a Start button at (140, 455) that is 728 wide and
 			// 105 high, which matches the designer layout.
@@ -798,7 +809,9 @@ namespace ObveVo
 				else
 				{
 					//NotImgファイルの描画
-					Bitmap backGroundImageBMP = (Bitmap)Bitmap.FromFile(path + "\\image\\system\\NotSetTime.png");
+					FileStream fs = new FileStream(path + "\\image\\system\\NotSetTime.png", FileMode.Open, FileAccess.Read);
+					Bitmap backGroundImageBMP = (Bitmap)Bitmap.FromStream(fs);
+					fs.Dispose();
 					e.Graphics.DrawImage(backGroundImageBMP, b.ClientRectangle);
 					backGroundImageBMP.Dispose();
 				}
