@@ -39,7 +39,7 @@ namespace ObveVo
             if (index == 3)
             {
                 // コマは000.gifと同じフォルダのgif。Monoは名前順に返さないので並べ替える
-                this.Frames = Directory.GetFiles(Path.GetDirectoryName(image.Replace('\\', '/')), "*.gif");
+                this.Frames = Directory.GetFiles(Path.GetDirectoryName(image), "*.gif");
                 Array.Sort(this.Frames, StringComparer.Ordinal);
             }
             this.CountTimer.Start();
