@@ -25,6 +25,8 @@ namespace ObveVo
         private int AidSize;
         //アニメーションのコマ(名前順)
         private string[] Frames;
+        // 参照エラーを表示済みか
+        private bool RefErrorShown;
 
         public aid(int index, string image, string se, string color, int time, int size)
         {
@@ -133,18 +135,23 @@ namespace ObveVo
                 {
                     FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read);
                     Bitmap image = (Bitmap) Bitmap.FromStream(stream);
-                    stream.Dispose();
                     e.Graphics.DrawImage(image, x, (this.AidSize - side) / 2, side, side);
                     image.Dispose();
+                    stream.Dispose();
                 }
                 else
                 {
-                    MessageBox.Show("参照エラーが発生しました。\n他のファイルを終了してから実行しなおしてください。");
+                    main.RefErrorShow(ref this.RefErrorShown);
                 }
             }
-            catch (FileNotFoundException)
+            catch (IOException)
             {
-                MessageBox.Show("参照エラーが発生しました。\n他のファイルを終了してから実行しなおしてください。");
+                main.RefErrorShow(ref this.RefErrorShown);
+            }
+            catch (ArgumentException)
+            {
+                // 画像でないファイル
+                main.RefErrorShow(ref this.RefErrorShown);
             }
         }
     }

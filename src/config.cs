@@ -34,15 +34,20 @@ namespace ObveVo
             this.InitializeComponent();
             this.mainform = mf;
             StreamReader reader = new StreamReader(path + @"\csv\config_system.csv", Encoding.GetEncoding("SHIFT-JIS"));
-            string[] sys = reader.ReadLine().Split(',');
+            string line = reader.ReadLine();
             reader.Close();
-            this.ColorBox.Text = sys[0];
-            this.FormSizeBox.SelectedIndex = int.Parse(sys[1]);
-            this.CornerBox.SelectedIndex = int.Parse(sys[2]);
-            this.AidSizeBox.Value = int.Parse(sys[3]);
-            // 0が表示、1が非表示
-            this.MoveCheck.Checked = sys[4] == "0";
-            this.TimerCheck.Checked = sys[5] == "0";
+            // 空のファイル(初回起動で作られたもの)は未設定のまま開く
+            if (line != null)
+            {
+                string[] sys = line.Split(',');
+                this.ColorBox.Text = sys[0];
+                this.FormSizeBox.SelectedIndex = int.Parse(sys[1]);
+                this.CornerBox.SelectedIndex = int.Parse(sys[2]);
+                this.AidSizeBox.Value = int.Parse(sys[3]);
+                // 0が表示、1が非表示
+                this.MoveCheck.Checked = sys[4] == "0";
+                this.TimerCheck.Checked = sys[5] == "0";
+            }
             // 有効,ラベル,画像,効果音,時,分,秒
             reader = new StreamReader(path + @"\csv\config_time.csv", Encoding.GetEncoding("SHIFT-JIS"));
             string str = reader.ReadLine();

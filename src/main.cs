@@ -51,6 +51,8 @@ namespace ObveVo
 		ArrayList tsvList = new ArrayList();
 
 		string[] SystemCSV;//SystemCSV配列宣言
+		//参照エラーを表示済みか
+		bool RefErrorShown = false;
 		
 		/// <summary>
 		/// The control arrays must be built before ReadCsvAll, because ReSize indexes
@@ -354,8 +356,9 @@ namespace ObveVo
 			int height,width;
 			aid a;
 			// MoveIndex starts at 4, and 4 means no movement has been chosen. A TimePlus of 0
-			// means no duration has been picked.
-			if (TimePlus != 0 && MoveIndex != 4)
+			// means no duration has been picked. A null SystemCSV means config_system.csv is
+			// missing or empty, so it must be set with Ctrl+E first.
+			if (TimePlus != 0 && MoveIndex != 4 && SystemCSV != null)
 			{
 				// The working area leaves out the taskbar, so a corner position stays fully
 				// visible.
@@ -390,6 +393,7 @@ namespace ObveVo
 				
 				a.ShowDialog(this);
 				this.Show();
+				a.Dispose();
 			}
 			else
 			{
@@ -412,19 +416,19 @@ namespace ObveVo
 						Button b = (Button)sender;
 						FileStream fs = new FileStream(stImage, FileMode.Open, FileAccess.Read);
 						Bitmap startImageBMP = (Bitmap)Bitmap.FromStream(fs);
-						fs.Dispose();
 						e.Graphics.DrawImage(startImageBMP, b.ClientRectangle);
 						startImageBMP.Dispose();
+						fs.Dispose();
 					}
 					else
 					{
-						MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+						RefErrorShow(ref RefErrorShown);
 					}
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
-				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+				RefErrorShow(ref RefErrorShown);
 			}
 			finally
 			{}
@@ -441,18 +445,23 @@ namespace ObveVo
 				{
 					FileStream fs = new FileStream(b.Text, FileMode.Open, FileAccess.Read);
 					Bitmap moveImageBMP = (Bitmap)Bitmap.FromStream(fs);
-					fs.Dispose();
 					e.Graphics.DrawImage(moveImageBMP, b.ClientRectangle);
 					moveImageBMP.Dispose();
+					fs.Dispose();
 				}
 				else
 				{
-					MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+					RefErrorShow(ref RefErrorShown);
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
-				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+				RefErrorShow(ref RefErrorShown);
+			}
+			catch(ArgumentException)
+			{
+				//画像でないファイル
+				RefErrorShow(ref RefErrorShown);
 			}
 			finally
 			{}
@@ -469,19 +478,19 @@ namespace ObveVo
 				{
 					FileStream fs = new FileStream(b.Text, FileMode.Open, FileAccess.Read);
 					Bitmap moveImageBMP = (Bitmap)Bitmap.FromStream(fs);
-					fs.Dispose();
 					e.Graphics.DrawImage(moveImageBMP, b.ClientRectangle);
 					moveImageBMP.Dispose();
+					fs.Dispose();
 				}
 				else
 				{
 					
-					MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+					RefErrorShow(ref RefErrorShown);
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
-				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+				RefErrorShow(ref RefErrorShown);
 			}
 			finally
 			{}
@@ -747,13 +756,13 @@ namespace ObveVo
 						{
 							FileStream fs = new FileStream(tb.TimeSetImage, FileMode.Open, FileAccess.Read);
 							Bitmap backGroundImageBMP = (Bitmap)Bitmap.FromStream(fs);
-							fs.Dispose();
 							e.Graphics.DrawImage(backGroundImageBMP, b.ClientRectangle);
 							backGroundImageBMP.Dispose();
+							fs.Dispose();
 						}
 						else
 						{
-							MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+							RefErrorShow(ref RefErrorShown);
 						}
 					}
 					else
@@ -763,14 +772,14 @@ namespace ObveVo
 						{
 							FileStream fs = new FileStream(backGroundImisage, FileMode.Open, FileAccess.Read);
 							Bitmap backGroundImageBMP = (Bitmap)Bitmap.FromStream(fs);
-							fs.Dispose();
 							e.Graphics.DrawImage(backGroundImageBMP, b.ClientRectangle);
 							backGroundImageBMP.Dispose();
+							fs.Dispose();
 
 						}
 						else
 						{
-							MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+							RefErrorShow(ref RefErrorShown);
 						}
 					}
 					StringFormat sf = new StringFormat();
@@ -791,6 +800,7 @@ namespace ObveVo
 					bgbcr.Width = this.timerButtonArray[ind].ClientRectangle.Width - 4;
 				
 					e.Graphics.FillRectangle(bgbrush, bgbcr);
+					bgbrush.Dispose();
 				
 					bgbrush = new SolidBrush(b.ForeColor);
 					e.Graphics.DrawString(tb.TimeSetLabel, b.Font, bgbrush, b.ClientRectangle, sf);
@@ -799,6 +809,7 @@ namespace ObveVo
 					// whole button.
 					if (b.Text == "true") 
 					{
+						bgbrush.Dispose();
 						bgbrush = new SolidBrush(Color.FromArgb(20,Color.Blue));
 						e.Graphics.FillRectangle(bgbrush, b.ClientRectangle);
 						bgbrush.Dispose();
@@ -811,14 +822,14 @@ namespace ObveVo
 					//NotImgファイルの描画
 					FileStream fs = new FileStream(path + "\\image\\system\\NotSetTime.png", FileMode.Open, FileAccess.Read);
 					Bitmap backGroundImageBMP = (Bitmap)Bitmap.FromStream(fs);
-					fs.Dispose();
 					e.Graphics.DrawImage(backGroundImageBMP, b.ClientRectangle);
 					backGroundImageBMP.Dispose();
+					fs.Dispose();
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
-				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+				RefErrorShow(ref RefErrorShown);
 			}
 			finally
 			{}
@@ -834,6 +845,7 @@ namespace ObveVo
 			m.StartPosition = FormStartPosition.Manual;
 			m.Location = Location;
 			m.ShowDialog(this);
+			m.Dispose();
 		}
 
 		private void Movement_Set_Paint(object sender, PaintEventArgs e)
@@ -848,25 +860,24 @@ namespace ObveVo
 				{
 					FileStream fs = new FileStream(mba[index], FileMode.Open, FileAccess.Read);
 					Bitmap bmMba= (Bitmap)Bitmap.FromStream(fs);
-					fs.Dispose();
 					e.Graphics.DrawImage(bmMba, b.ClientRectangle);
 					bmMba.Dispose();
+					fs.Dispose();
 					if (b.Text == "true") 
 					{
 						Brush bgbrush = new SolidBrush(Color.FromArgb(20,Color.Blue));
 						e.Graphics.FillRectangle(bgbrush, b.ClientRectangle);
 						bgbrush.Dispose();
 					}
-					e.Dispose();
 				}
 				else
 				{
-					MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+					RefErrorShow(ref RefErrorShown);
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
-				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
+				RefErrorShow(ref RefErrorShown);
 			}
 			finally
 			{
@@ -888,9 +899,13 @@ namespace ObveVo
 
 					// SystemCSV is assigned before ReSize runs, because ReSize changes the form
 					// size, which raises main_Resize, and that handler reads SystemCSV.
-					SystemCSV = line.Split(',');
+					//空のファイルは未設定として扱う(SystemCSVはnullのまま)
+					if (line != null)
+					{
+						SystemCSV = line.Split(',');
 					
-					ReSize(SystemCSV);
+						ReSize(SystemCSV);
+					}
 					sr.Close();
 				}
 				else
@@ -903,7 +918,7 @@ namespace ObveVo
 						tsF.Close();
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
 				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
 			}
@@ -977,9 +992,14 @@ namespace ObveVo
 				
 					if (tsF != null)
 						tsF.Close();
+					//空のファイルと同じく、タイマーボタン分の空データを用意
+					for (int ct = 0; ct <5 ;  ct++)
+					{
+						tsvList.Add(new TimeSetValue());
+					}
 				}
 			}
-			catch(FileNotFoundException)
+			catch(IOException)
 			{
 				MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
 			}
@@ -1013,6 +1033,15 @@ namespace ObveVo
 				BindingFlags.DeclaredOnly);
 			if (field == null) return null;
 			return field.GetValue(frm);
+		}
+
+		//参照エラーの表示(描画中に出すと閉じた後の再描画で出続けるため、画面ごとに一度だけ)
+		//move、aidの描画からも呼ぶ
+		public static void RefErrorShow(ref bool shown)
+		{
+			if (shown) return;
+			shown = true;
+			MessageBox.Show("参照エラーが発生しました。"+"\n"+"他のファイルを終了してから実行しなおしてください。");
 		}
 
 		//インデックス取得

@@ -30,6 +30,8 @@ namespace ObveVo
         /// </summary>
         private static string MovePassName = "";
         private Panel TitleBar;
+        // 参照エラーを表示済みか
+        private bool RefErrorShown;
 
         public move(int index, main mf)
         {
@@ -67,6 +69,8 @@ namespace ObveVo
         {
             // Only files named 000.gif are collected, from any subfolder.
             string[] files = Directory.GetFiles(path + @"\image\Animation", "000.gif", SearchOption.AllDirectories);
+            // 前に開いた画面のタイルを残さない
+            DPictureBox.RemoveRange(0, DPictureBox.Count);
             for (int i = 0; i < files.Length; i++)
             {
                 this.PictureBoxAdd(files[i], i / 4, i % 4);
@@ -204,7 +208,7 @@ namespace ObveVo
                     }
                 }
             }
-            catch (FileNotFoundException)
+            catch (IOException)
             {
                 MessageBox.Show("参照エラーが発生しました。\n他のファイルを終了してから実行しなおしてください。");
             }
@@ -268,7 +272,6 @@ namespace ObveVo
                     // The image file is read again on every repaint.
                     FileStream stream = new FileStream(name.Name, FileMode.Open, FileAccess.Read);
                     Bitmap image = (Bitmap) Bitmap.FromStream(stream);
-                    stream.Dispose();
                     e.Graphics.DrawImage(image, name.ClientRectangle);
                     if (name.Text == "true")
                     {
@@ -279,15 +282,21 @@ namespace ObveVo
                         brush.Dispose();
                     }
                     image.Dispose();
+                    stream.Dispose();
                 }
                 else
                 {
-                    MessageBox.Show("参照エラーが発生しました。\n他のファイルを終了してから実行しなおしてください。");
+                    main.RefErrorShow(ref this.RefErrorShown);
                 }
             }
-            catch (FileNotFoundException)
+            catch (IOException)
             {
-                MessageBox.Show("参照エラーが発生しました。\n他のファイルを終了してから実行しなおしてください。");
+                main.RefErrorShow(ref this.RefErrorShown);
+            }
+            catch (ArgumentException)
+            {
+                // 画像でないファイル
+                main.RefErrorShow(ref this.RefErrorShown);
             }
         }
 

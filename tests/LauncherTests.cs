@@ -64,7 +64,7 @@ public class LauncherTests
     // テストが書き換える CSV を元に戻す
     static void KeepCsv(Action test)
     {
-        string[] names = { Csv("config_system.csv"), Csv("config_time.csv") };
+        string[] names = { Csv("config_system.csv"), Csv("config_time.csv"), Csv("config_move.csv") };
         byte[][] saved = names.Select(File.ReadAllBytes).ToArray();
         try { test(); }
         finally { for (int i = 0; i < names.Length; i++) File.WriteAllBytes(names[i], saved[i]); }
@@ -81,7 +81,7 @@ public class LauncherTests
     }
 
     [Fact]
-    public void StartUpKeepsHiddenMoveColumnHidden()
+    public void StartUpKeepsHiddenMoveColumnHiddenAndOpensWithoutSettings()
     {
         KeepCsv(() =>
         {
@@ -91,6 +91,23 @@ public class LauncherTests
                 Assert.False(f.Controls["Move_set1"].Visible);
                 Assert.True(f.Controls["Timer_set4"].Visible);
                 Assert.Equal(0, f.Controls["Start"].Left);
+            }
+            // 初回起動で作られた空のシステム設定: スタートは設定を求める
+            File.WriteAllText(Csv("config_system.csv"), "");
+            bool warned = false;
+            using (main f = Open())
+            {
+                Click(f, "Timer_set1");
+                ChooseMove(f, "Move_set1", 0, "OKButton");
+                WhenShown<Form>(box => { warned = true; box.Close(); }, "警告");
+                Click(f, "Start");
+                Assert.True(warned);
+            }
+            // 時間設定のファイルがない: ボタンは空の設定として描かれる
+            File.Delete(Csv("config_time.csv"));
+            using (main f = Open())
+            {
+                Assert.Equal("00:00:00", Time(f, "Timer_set1"));
             }
         });
     }
@@ -123,6 +140,46 @@ public class LauncherTests
             Assert.Equal(2, f.MoveIndex);
             Assert.EndsWith("red.png", f.Controls["MoveSelectImage"].Text);
         }
+        // 一覧にない画像を選ぶ: 描き直しても参照エラーは画面ごとに一度
+        KeepCsv(() =>
+        {
+            File.WriteAllText(Csv("config_move.csv"), "red.png\r\ngone.png\r\n");
+            using (main f = Open())
+            {
+                Assert.Equal(2, RefErrors(Application.StartupPath + "/image/move/gone.png", () =>
+                {
+                    move d = new move(0, f);
+                    d.Show();
+                    for (int i = 0; i < 2; i++) { d.Refresh(); Application.DoEvents(); }
+                    Call(d.Controls["Panel"].Controls[1], "OnClick", EventArgs.Empty);
+                    Click(d, "OKButton");
+                    f.Refresh();
+                    Application.DoEvents();
+                }));
+            }
+        });
+    }
+
+    // act の間に出た参照エラー (題名なしのメッセージ) を数えて閉じる。DoEvents 中は Idle が来ないので
+    // タイマーで見て、閉じるのはタイマーの外で。出続けるなら画像を置いて止める (テストは数で落ちる)
+    static int RefErrors(string missing, Action act)
+    {
+        var boxes = new System.Collections.Generic.HashSet<Form>();
+        using (Timer closer = new Timer { Interval = 50 })
+        {
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.OfType<Form>().Where(x => x.Visible && x.Text == "" && boxes.Add(x)).ToArray())
+                {
+                    if (boxes.Count > 4 && !File.Exists(missing)) File.Copy(Path.Combine(Path.GetDirectoryName(missing), "red.png"), missing);
+                    box.BeginInvoke((Action)box.Close);
+                }
+            };
+            closer.Start();
+            try { act(); }
+            finally { File.Delete(missing); }
+        }
+        return boxes.Count;
     }
 
     [Fact]
@@ -187,6 +244,18 @@ public class LauncherTests
                 Assert.Equal("White,0,1,200,1,0", File.ReadAllLines(Csv("config_system.csv"), Sjis)[0]);
                 Assert.Equal("00:03:02", Time(f, "Timer_set1"));
                 Assert.False(f.Controls["Move_set1"].Visible);
+            }
+            // 初回起動で作られた空のシステム設定: 空欄で開き、決定で書く
+            File.WriteAllText(Csv("config_system.csv"), "");
+            using (main f = Open())
+            {
+                WhenShown<config>(c =>
+                {
+                    c.Controls["ColorBox"].Text = "White";
+                    Click(c, "OKButton");
+                });
+                Call(f, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.E));
+                Assert.StartsWith("White,", File.ReadAllLines(Csv("config_system.csv"), Sjis)[0]);
             }
         });
     }
