@@ -201,10 +201,10 @@ namespace ObveVo
                 {
                     // A missing list file is created empty, so later opens show an empty grid and
                     // raise no error.
-                    FileStream stream2 = File.Create(fp);
-                    if (stream2 != null)
+                    FileStream stream = File.Create(fp);
+                    if (stream != null)
                     {
-                        stream2.Close();
+                        stream.Close();
                     }
                 }
             }
@@ -220,25 +220,25 @@ namespace ObveVo
             // the main window.
             if (MovePassName != "")
             {
-                PictureBox box = (PictureBox) this.mainform.Controls["MoveSelectImage"];
-                box.Text = MovePassName;
-                PictureBox box2 = (PictureBox) this.mainform.Controls["MoveSetImage"];
+                PictureBox selectImage = (PictureBox) this.mainform.Controls["MoveSelectImage"];
+                selectImage.Text = MovePassName;
+                PictureBox setImage = (PictureBox) this.mainform.Controls["MoveSetImage"];
                 switch (this.MoveIndex)
                 {
                     case 0:
-                        box2.Text = path + @"\image\system\hueru2.png";
+                        setImage.Text = path + @"\image\system\hueru2.png";
                         break;
 
                     case 1:
-                        box2.Text = path + @"\image\system\heru2.png";
+                        setImage.Text = path + @"\image\system\heru2.png";
                         break;
 
                     case 2:
-                        box2.Text = path + @"\image\system\idou4.png";
+                        setImage.Text = path + @"\image\system\idou4.png";
                         break;
 
                     case 3:
-                        box2.Text = path + @"\image\system\anime.png";
+                        setImage.Text = path + @"\image\system\anime.png";
                         break;
                 }
                 this.mainform.MoveIndex = this.MoveIndex;
@@ -264,21 +264,21 @@ namespace ObveVo
 
         private void PictureBox_Paint(object sender, PaintEventArgs e)
         {
-            PictureBox name = (PictureBox) sender;
+            PictureBox box = (PictureBox) sender;
             try
             {
-                if (File.Exists(name.Name))
+                if (File.Exists(box.Name))
                 {
                     // The image file is read again on every repaint.
-                    FileStream stream = new FileStream(name.Name, FileMode.Open, FileAccess.Read);
+                    FileStream stream = new FileStream(box.Name, FileMode.Open, FileAccess.Read);
                     Bitmap image = (Bitmap) Bitmap.FromStream(stream);
-                    e.Graphics.DrawImage(image, name.ClientRectangle);
-                    if (name.Text == "true")
+                    e.Graphics.DrawImage(image, box.ClientRectangle);
+                    if (box.Text == "true")
                     {
                         // An alpha of 20 out of 255 gives a faint blue tint over the selected
                         // tile.
                         Brush brush = new SolidBrush(Color.FromArgb(20, Color.Blue));
-                        e.Graphics.FillRectangle(brush, name.ClientRectangle);
+                        e.Graphics.FillRectangle(brush, box.ClientRectangle);
                         brush.Dispose();
                     }
                     image.Dispose();
@@ -300,7 +300,7 @@ namespace ObveVo
             }
         }
 
-        private void PictureBoxAdd(string st, int y, int x)
+        private void PictureBoxAdd(string file, int y, int x)
         {
             PictureBox item = new PictureBox();
             // Tiles sit in four columns, 152 px apart (140 px tile plus 12 px gap), with rows 164
@@ -308,7 +308,7 @@ namespace ObveVo
             // correctly even when the panel is scrolled. Example: the sixth entry (row 1, column
             // 1) lands at (164, 176) when unscrolled.
             item.Location = new Point(12 + (152 * x), (12 + (0xa4 * y)) + this.Panel.AutoScrollPosition.Y);
-            item.Name = st;
+            item.Name = file;
             item.Size = new Size(140, 140);
             item.TabStop = false;
             item.Paint += new PaintEventHandler(this.PictureBox_Paint);
