@@ -586,8 +586,8 @@ namespace ObveVo
 		private void ReSize(string[] formCSV)
 		{
 			int nsize;//ボタンとFormの横幅
-			int image;
-			int imageSize;
+			int imageSide;
+			int imageTop;
  
 			//Formのサイズ変更
 			switch(Int32.Parse(formCSV[1]))
@@ -668,40 +668,40 @@ namespace ObveVo
 				// The two images share the width left between the button columns. The 24 covers a
 				// 6-pixel margin on each side and a 6-pixel gap between them. For example, (1024 -
 				// 280 - 24)/2 = 360.
-				image = (this.Size.Width - nsize * 2 -24)/2;
+				imageSide = (this.Size.Width - nsize * 2 -24)/2;
 
 				// This is the top edge that centres the square images vertically in the space
 				// above the Time label.
-				imageSize = (Time.Location.Y - image)/2;
-				MoveSelectImage.SetBounds(nsize + 6,imageSize,image,image,BoundsSpecified.All);
-				MoveSetImage.SetBounds(nsize + image+12,imageSize,image,image,BoundsSpecified.All);
+				imageTop = (Time.Location.Y - imageSide)/2;
+				MoveSelectImage.SetBounds(nsize + 6,imageTop,imageSide,imageSide,BoundsSpecified.All);
+				MoveSetImage.SetBounds(nsize + imageSide+12,imageTop,imageSide,imageSide,BoundsSpecified.All);
 			}
 			if (Int32.Parse(formCSV[4]) == 1 && Int32.Parse(formCSV[5]) == 1)
 			{
 				Start.SetBounds(0,nsize*3 + nsize/4,ClientSize.Width,nsize- nsize/4,BoundsSpecified.All);
 				Time.SetBounds(Start.ClientSize.Width/2 - Time.ClientSize.Width/2,nsize*3 - nsize/6 ,0,0,BoundsSpecified.Location);
-				image = (this.Size.Width - 24) / 2;
-				imageSize = (Time.Location.Y - image)/2;
-				MoveSelectImage.SetBounds(6,imageSize,image,image,BoundsSpecified.All);
-				MoveSetImage.SetBounds(image + 12,imageSize,image,image,BoundsSpecified.All);
+				imageSide = (this.Size.Width - 24) / 2;
+				imageTop = (Time.Location.Y - imageSide)/2;
+				MoveSelectImage.SetBounds(6,imageTop,imageSide,imageSide,BoundsSpecified.All);
+				MoveSetImage.SetBounds(imageSide + 12,imageTop,imageSide,imageSide,BoundsSpecified.All);
 			}
 			if (Int32.Parse(formCSV[4]) == 1 && Int32.Parse(formCSV[5]) == 0)
 			{
 				Start.SetBounds(0,nsize*3 + nsize/4,ClientSize.Width - nsize,nsize- nsize/4,BoundsSpecified.All);
 				Time.SetBounds(Start.ClientSize.Width/2 - Time.ClientSize.Width/2,nsize*3 - nsize/6 ,0,0,BoundsSpecified.Location);
-				image = (this.Size.Width - nsize - 24)/2;
-				imageSize = (Time.Location.Y - image)/2;
-				MoveSelectImage.SetBounds(6,imageSize,image,image,BoundsSpecified.All);
-				MoveSetImage.SetBounds(image + 12,imageSize,image,image,BoundsSpecified.All);
+				imageSide = (this.Size.Width - nsize - 24)/2;
+				imageTop = (Time.Location.Y - imageSide)/2;
+				MoveSelectImage.SetBounds(6,imageTop,imageSide,imageSide,BoundsSpecified.All);
+				MoveSetImage.SetBounds(imageSide + 12,imageTop,imageSide,imageSide,BoundsSpecified.All);
 			}
 			if (Int32.Parse(formCSV[4]) == 0 && Int32.Parse(formCSV[5]) == 1)
 			{
 				Start.SetBounds(nsize,nsize*3 + nsize/4,ClientSize.Width - nsize,nsize- nsize/4,BoundsSpecified.All);
 				Time.SetBounds(Start.ClientSize.Width/2 - Time.ClientSize.Width/2 + nsize,nsize*3 - nsize/6 ,0,0,BoundsSpecified.Location);
-				image = (this.Size.Width - nsize - 24)/2;
-				imageSize = (Time.Location.Y - image)/2;
-				MoveSelectImage.SetBounds(nsize + 6,imageSize,image,image,BoundsSpecified.All);
-				MoveSetImage.SetBounds(nsize + image+12,imageSize,image,image,BoundsSpecified.All);
+				imageSide = (this.Size.Width - nsize - 24)/2;
+				imageTop = (Time.Location.Y - imageSide)/2;
+				MoveSelectImage.SetBounds(nsize + 6,imageTop,imageSide,imageSide,BoundsSpecified.All);
+				MoveSetImage.SetBounds(nsize + imageSide+12,imageTop,imageSide,imageSide,BoundsSpecified.All);
 			}		
 		}
 		
@@ -767,10 +767,10 @@ namespace ObveVo
 					}
 					else
 					{
-						string backGroundImisage = path + "\\image\\system\\NotSetImage.png";//設定
-						if (File.Exists(backGroundImisage))
+						string backGroundImage = path + "\\image\\system\\NotSetImage.png";//設定
+						if (File.Exists(backGroundImage))
 						{
-							FileStream fs = new FileStream(backGroundImisage, FileMode.Open, FileAccess.Read);
+							FileStream fs = new FileStream(backGroundImage, FileMode.Open, FileAccess.Read);
 							Bitmap backGroundImageBMP = (Bitmap)Bitmap.FromStream(fs);
 							e.Graphics.DrawImage(backGroundImageBMP, b.ClientRectangle);
 							backGroundImageBMP.Dispose();
