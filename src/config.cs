@@ -143,16 +143,16 @@ namespace ObveVo
             this.TimeGrid.Columns[0].HeaderText = "有効";
             this.TimeGrid.Location = new Point(12, 135);
             this.TimeGrid.Name = "TimeGrid";
-            this.TimeGrid.Size = new Size(0x27b, 250);
+            this.TimeGrid.Size = new Size(635, 250);
             this.TimeGrid.TabIndex = 6;
-            this.OKButton.Location = new Point(0x1cd, 0x18b);
+            this.OKButton.Location = new Point(461, 395);
             this.OKButton.Name = "OKButton";
             this.OKButton.Size = new Size(90, 30);
             this.OKButton.TabIndex = 7;
             this.OKButton.Text = "決定";
             this.OKButton.UseVisualStyleBackColor = true;
             this.OKButton.Click += new EventHandler(this.OKButton_Click);
-            this.CancellButton.Location = new Point(0x22d, 0x18b);
+            this.CancellButton.Location = new Point(557, 395);
             this.CancellButton.Name = "CancellButton";
             this.CancellButton.Size = new Size(90, 30);
             this.CancellButton.TabIndex = 8;
@@ -161,7 +161,7 @@ namespace ObveVo
             this.CancellButton.Click += new EventHandler(this.CancellButton_Click);
             this.AutoScaleDimensions = new SizeF(6f, 12f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x293, 0x1b5);
+            base.ClientSize = new Size(659, 437);
             base.Controls.Add(this.ColorLabel);
             base.Controls.Add(this.ColorBox);
             base.Controls.Add(this.FormSizeLabel);

@@ -106,35 +106,35 @@ namespace ObveVo
             this.TitleBar.Controls.Add(this.Choice);
             this.TitleBar.Location = new Point(12, 12);
             this.TitleBar.Name = "TitleBar";
-            this.TitleBar.Size = new Size(0x27b, 40);
+            this.TitleBar.Size = new Size(635, 40);
             this.TitleBar.TabIndex = 0;
             this.Pattern.BorderStyle = BorderStyle.FixedSingle;
-            this.Pattern.Font = new Font("ＭＳ ゴシック", 15.75f, FontStyle.Regular, GraphicsUnit.Point, 0x80);
+            this.Pattern.Font = new Font("ＭＳ ゴシック", 15.75f, FontStyle.Regular, GraphicsUnit.Point, 128);
             this.Pattern.Location = new Point(260, 6);
             this.Pattern.Name = "Pattern";
-            this.Pattern.Size = new Size(310, 0x1a);
+            this.Pattern.Size = new Size(310, 26);
             this.Pattern.TabIndex = 0;
             this.Pattern.Text = "パターン:";
             this.Choice.BorderStyle = BorderStyle.FixedSingle;
-            this.Choice.Font = new Font("ＭＳ ゴシック", 15.75f, FontStyle.Regular, GraphicsUnit.Point, 0x80);
+            this.Choice.Font = new Font("ＭＳ ゴシック", 15.75f, FontStyle.Regular, GraphicsUnit.Point, 128);
             this.Choice.Location = new Point(6, 6);
             this.Choice.Name = "Choice";
-            this.Choice.Size = new Size(200, 0x1a);
+            this.Choice.Size = new Size(200, 26);
             this.Choice.TabIndex = 0;
             this.Choice.Text = "動きの選択";
             this.Panel.BorderStyle = BorderStyle.FixedSingle;
-            this.Panel.Location = new Point(12, 0x33);
+            this.Panel.Location = new Point(12, 51);
             this.Panel.Name = "Panel";
-            this.Panel.Size = new Size(0x27b, 0x152);
+            this.Panel.Size = new Size(635, 338);
             this.Panel.TabIndex = 1;
-            this.OKButton.Location = new Point(0x1cd, 0x18b);
+            this.OKButton.Location = new Point(461, 395);
             this.OKButton.Name = "OKButton";
             this.OKButton.Size = new Size(90, 30);
             this.OKButton.TabIndex = 2;
             this.OKButton.Text = "決定";
             this.OKButton.UseVisualStyleBackColor = true;
             this.OKButton.Click += new EventHandler(this.OKButton_Click);
-            this.CancellButton.Location = new Point(0x22d, 0x18b);
+            this.CancellButton.Location = new Point(557, 395);
             this.CancellButton.Name = "CancellButton";
             this.CancellButton.Size = new Size(90, 30);
             this.CancellButton.TabIndex = 2;
@@ -143,7 +143,7 @@ namespace ObveVo
             this.CancellButton.Click += new EventHandler(this.CancellButton_Click);
             this.AutoScaleDimensions = new SizeF(6f, 12f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x293, 0x1b5);
+            base.ClientSize = new Size(659, 437);
             base.Controls.Add(this.CancellButton);
             base.Controls.Add(this.OKButton);
             base.Controls.Add(this.Panel);
@@ -307,7 +307,7 @@ namespace ObveVo
             // px apart. AutoScrollPosition.Y is zero or negative, so adding it places a new tile
             // correctly even when the panel is scrolled. Example: the sixth entry (row 1, column
             // 1) lands at (164, 176) when unscrolled.
-            item.Location = new Point(12 + (152 * x), (12 + (0xa4 * y)) + this.Panel.AutoScrollPosition.Y);
+            item.Location = new Point(12 + (152 * x), (12 + (164 * y)) + this.Panel.AutoScrollPosition.Y);
             item.Name = file;
             item.Size = new Size(140, 140);
             item.TabStop = false;
