@@ -202,7 +202,7 @@ namespace ObveVo
                 }
                 string[] s = new string[7];
                 s[0] = Convert.ToBoolean(row.Cells[0].Value) ? "true" : "false";
-                for (int i = 1; i < 7; i++)
+                for (int i = 1; i < s.Length; i++)
                 {
                     s[i] = Convert.ToString(row.Cells[i].Value);
                 }
